@@ -384,6 +384,7 @@ namespace JalviRel.DeviceInterface.EldeRo
                 // Marked reached without any device call. The value is then applied later, by the
                 // ConstantCurrent mode switch or by the next Initialise.
                 sndr.SetPointHasNowBeenReached();
+                OnSetPointReached(EventArgs.Empty);
                 return;
             }
 
@@ -402,6 +403,7 @@ namespace JalviRel.DeviceInterface.EldeRo
 
                 // The set point is treated as reached as soon as it has been sent
                 sndr.SetPointHasNowBeenReached();
+                OnSetPointReached(EventArgs.Empty);
             }
             catch (Exception ex)
             {
@@ -517,9 +519,17 @@ namespace JalviRel.DeviceInterface.EldeRo
                     StringBuilder strSerialNo = new StringBuilder(256);
                     StringBuilder strResName = new StringBuilder(256);
 
-                    // Index 0 is read here rather than the connected resource, so Model and
-                    // SerialNumber describe the first listed device.
-                    m_TLDC2200.get_device_info(0, null, strName, strSerialNo, out bool bAvailable, strResName);
+                    // Walks the device list as Search does, so Model and SerialNumber describe
+                    // the connected resource.
+                    m_TLDC2200.get_device_count(out uint deviceCount);
+                    for (uint i = 0; i < deviceCount; i++)
+                    {
+                        m_TLDC2200.get_device_info(i, null, strName, strSerialNo, out bool bAvailable, strResName);
+                        if (strResName.ToString() == m_Settings.ResName)
+                        {
+                            break;
+                        }
+                    }
                     m_TLDC2200.get_output_terminal(out ushort value);
                     m_Settings.OutputTerminal = (EOutputTerminal)value;
                     m_Settings.Model = strName.ToString();
@@ -584,6 +594,7 @@ namespace JalviRel.DeviceInterface.EldeRo
                         }
                     }
                 }
+                OnNewValues(EventArgs.Empty);
             }
             catch (Exception ex)
             {

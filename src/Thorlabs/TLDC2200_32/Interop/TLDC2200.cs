@@ -1,8 +1,6 @@
 using Thorlabs.TLDC2200_32.Interop;
 using System;
 using System.Text;
-using DeviceInterface;
-using DsscDevices.Interfaces;
 using System.Runtime.InteropServices;
 
 namespace Thorlabs.TLDC2200_32.Interop

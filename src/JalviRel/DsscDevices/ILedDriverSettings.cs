@@ -1,0 +1,9 @@
+namespace JalviRel.DsscDevices
+{
+    /// <summary>
+    /// Marks the settings object of an LED driver.
+    /// </summary>
+    public interface ILedDriverSettings
+    {
+    }
+}
