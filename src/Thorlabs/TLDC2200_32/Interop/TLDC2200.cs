@@ -177,7 +177,7 @@ namespace Thorlabs.TLDC2200_32.Interop
 			public static extern int set_internal_modulation_current_min(HandleRef Instrument_Handle, double Current_Min);
 
 			[DllImport("TLDC2200_32.dll", EntryPoint = "TLDC2200_get_internal_modulation_current_min", CallingConvention = CallingConvention.StdCall)]
-			public static extern int get_internal_modulation_current_min(HandleRef Instrument_Handle, out double Current_Max);
+			public static extern int get_internal_modulation_current_min(HandleRef Instrument_Handle, out double Current_Min);
 
 			[DllImport("TLDC2200_32.dll", EntryPoint = "TLDC2200_set_internal_modulation_shape", CallingConvention = CallingConvention.StdCall)]
 			public static extern int set_internal_modulation_shape(HandleRef Instrument_Handle, Int32 Shape);
@@ -264,7 +264,7 @@ namespace Thorlabs.TLDC2200_32.Interop
 			public static extern int close(HandleRef Instrument_Handle);
 
 			[DllImport("TLDC2200_32.dll", EntryPoint = "TLDC2200_error_message", CallingConvention = CallingConvention.StdCall)]
-			public static extern int error_message(HandleRef Instrument_Handle, Int32 Error_Code, [MarshalAs(UnmanagedType.LPStr)] StringBuilder Error_Message_2);
+			public static extern int error_message(HandleRef Instrument_Handle, Int32 Error_Code, [MarshalAs(UnmanagedType.LPStr)] StringBuilder Error_Message);
 
 			/// <summary>
 			/// Only negative statuses are errors. Zero and positive values are returned unchanged,
@@ -957,10 +957,10 @@ namespace Thorlabs.TLDC2200_32.Interop
 		/// <summary>
 		/// Returns the internal modulation minimum current.
 		/// </summary>
-		public int get_internal_modulation_current_min(out double Current_Max)
+		public int get_internal_modulation_current_min(out double Current_Min)
 		{
 			
-			int _retVal = PInvoke.get_internal_modulation_current_min(_handle, out Current_Max);
+			int _retVal = PInvoke.get_internal_modulation_current_min(_handle, out Current_Min);
 			PInvoke.TestForError(_handle, _retVal);
 			return _retVal;
 		}
