@@ -1,4 +1,3 @@
-using Thorlabs.TLDC2200_32.Interop;
 using System;
 using System.Text;
 using System.Runtime.InteropServices;
