@@ -112,7 +112,7 @@ namespace JalviRel.DeviceInterface.EldeRo
                 }
                 else
                 {
-                    Settings = (DC2200Settings)JalviRel.DeviceInterface.Settings.Deserialize(typeof(DC2200Settings), value);
+                    Settings = JalviRel.DeviceInterface.Settings.Deserialize(typeof(DC2200Settings), value);
                 }
             }
         }
@@ -550,12 +550,12 @@ namespace JalviRel.DeviceInterface.EldeRo
                     m_TLDC2200.get_limit_voltage(out double nLimitVoltage);
                     // Uses the terminal and voltage limit just read. MaxCurrent is therefore only
                     // valid for the active terminal.
-                    m_TLDC2200.get_limit_current_range((ushort)value, nLimitVoltage, out double nMinCurrent, out double nMaxCurrent);
+                    m_TLDC2200.get_limit_current_range(value, nLimitVoltage, out double nMinCurrent, out double nMaxCurrent);
 
                     m_Settings.UserCurrentLimit = FromCounts(nLimitCurrent);
                     m_Settings.MaxCurrent = nMaxCurrent;
 
-                    Parameter param = (Parameter)m_Parameters[0];
+                    Parameter param = m_Parameters[0];
                     
                     try
                     {
