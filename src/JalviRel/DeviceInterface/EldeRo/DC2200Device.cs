@@ -435,8 +435,8 @@ namespace JalviRel.DeviceInterface.EldeRo
                         // Reads the live state, so selecting a mode the LED is already running in
                         // does not blink the output off and on.
                         m_TLDC2200.getLedOnOff(out bool isLedOn);
-                        m_TLDC2200.getOperationMode(out int sDriveMode);
-                        EDriveMode eDriveMode = (EDriveMode)sDriveMode;
+                        m_TLDC2200.getOperationMode(out int nDriveMode);
+                        EDriveMode eDriveMode = (EDriveMode)nDriveMode;
 
                         switch (m_Settings.LedMode)
                         {
@@ -578,8 +578,8 @@ namespace JalviRel.DeviceInterface.EldeRo
                     }
                     else
                     {
-                        m_TLDC2200.getOperationMode(out int sMode);
-                        switch ((EDriveMode)sMode)
+                        m_TLDC2200.getOperationMode(out int nMode);
+                        switch ((EDriveMode)nMode)
                         {
                             case EDriveMode.ConstantCurrent:
                                 m_Settings.LedMode = ELedMode.ConstantCurrent;

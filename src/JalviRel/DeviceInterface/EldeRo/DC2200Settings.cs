@@ -239,7 +239,7 @@ namespace JalviRel.DeviceInterface.EldeRo
         /// MaxValue means no date is known. Nothing in the device code sets it, and it is hidden
         /// from the grid.
         /// </summary>
-        DateTime m_sCalibrationDate = DateTime.MaxValue;
+        DateTime m_dtCalibrationDate = DateTime.MaxValue;
 
         [Category("LED Driver")]
         [Description("The Calibration Date of the LED driver")]
@@ -250,7 +250,7 @@ namespace JalviRel.DeviceInterface.EldeRo
         {
             get
             {
-                return m_sCalibrationDate;
+                return m_dtCalibrationDate;
             }
             internal set
             {
@@ -258,7 +258,7 @@ namespace JalviRel.DeviceInterface.EldeRo
 
                 BeforePropertySet(value, sPropertyName);
 
-                m_sCalibrationDate = value;
+                m_dtCalibrationDate = value;
 
                 AfterPropertySet(sPropertyName);
             }
